@@ -32,10 +32,11 @@ namespace RalriBex.Vr.Android
             // Register platform services
             var loggers = new CompositeLoggerService(
                 new DebugLoggerService(),
+                new XamarinLoggerService(),
                 new Services.XamarinAndroidLoggerService()
             );
 
-            // One instance wrapping both loggers is registered for every consumer.
+            // One instance wrapping the three loggers is registered for every consumer.
             locator.Register<ILoggerService>(loggers);
 
             locator.RegisterSingleton<INavigationService, NavigationService>();

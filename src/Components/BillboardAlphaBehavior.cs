@@ -29,7 +29,7 @@ namespace RalriBex.Vr.Components
 
             set
             {
-                if (this.alpha < 0 || this.alpha > 1.0f)
+                if (value < 0 || value > 1.0f)
                 {
                     throw new ArgumentOutOfRangeException(string.Format("Invalid alpha of {0}. It should be between 0.0f and 1.0f", value));
                 }

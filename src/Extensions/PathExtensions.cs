@@ -22,7 +22,7 @@ namespace RalriBex.Vr.Extensions
             return path;
         }
 
-        public static string GetDataFilePath(string fileName)
+        public static string GetDataFilePath(this string fileName)
         {
             return Path.Combine(GetApplicationDataFolderPath(), fileName);
         }
@@ -37,7 +37,7 @@ namespace RalriBex.Vr.Extensions
         /// UTF-8 bytes encoded as Base64, so the name can be decoded back. The output uses the
         /// Base64 alphabet, including '+', '/' and '='.
         /// </summary>
-        public static string ConvertToSafeFileName(string fileName)
+        public static string ConvertToSafeFileName(this string fileName)
         {
             return Convert.ToBase64String(Encoding.UTF8.GetBytes(fileName));
         }
@@ -56,7 +56,7 @@ namespace RalriBex.Vr.Extensions
             return folderPath;
         }
 
-        public static string GetThumbnailFilePath(string fileName)
+        public static string GetThumbnailFilePath(this string fileName)
         {
             return Path.Combine(GetThumbnailFolderPath(), fileName);
         }

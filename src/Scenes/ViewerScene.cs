@@ -4,7 +4,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using RalriBex.Vr.Components.Builders;
 using RalriBex.Vr.Components.Managers;
-using RalriBex.Vr.Entities;
 using RalriBex.Vr.Managers.Common;
 using RalriBex.Vr.Managers.Viewer;
 using RalriBex.Vr.Models;

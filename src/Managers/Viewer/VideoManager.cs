@@ -26,9 +26,9 @@ namespace RalriBex.Vr.Managers.Viewer
             set
             {
                 isAvailable = value;
-                // Setting availability discards any Playing or Paused state. Available always
-                // means Stopped and unavailable means None.
-                status = isAvailable ? VideoStatus.Stopped : VideoStatus.None;
+                // Setting availability discards any earlier state. The viewer's builder starts an
+                // available video, so available means Playing and unavailable means None.
+                status = isAvailable ? VideoStatus.Playing : VideoStatus.None;
             }
         }
 

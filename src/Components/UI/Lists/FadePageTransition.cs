@@ -79,7 +79,7 @@ namespace RalriBex.Vr.Components.UI.Lists
         {
             // Applied every frame while active, so it overrides any other opacity set on the
             // children. Deactivating through IPageTransition stops this.
-            this.Owner.SetOpacity(this.DepthOpacity, applyToChildren: true);
+            this.Owner.SetOpacity(this.DepthOpacity, inDepth: true);
         }
     }
 }

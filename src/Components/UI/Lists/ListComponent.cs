@@ -1,6 +1,5 @@
 namespace RalriBex.Vr.Components.UI.Lists
 {
-    using RalriBex.Vr.Animations;
     using RalriBex.Vr.Components.Common;
     using RalriBex.Vr.Components.Interactions;
     using RalriBex.Vr.Extensions;

@@ -1,0 +1,8 @@
+using RalriBex.Vr.Services.Interfaces;
+
+namespace RalriBex.Vr.Android.Services
+{
+    public class ImageSamplingService : IImageSamplingService
+    {
+    }
+}

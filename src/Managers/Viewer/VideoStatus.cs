@@ -1,0 +1,10 @@
+namespace RalriBex.Vr.Managers.Viewer
+{
+    public enum VideoStatus
+    {
+        None,
+        Stopped,
+        Playing,
+        Paused
+    }
+}

@@ -1,0 +1,10 @@
+namespace RalriBex.Vr.Models
+{
+    public enum ResourceType
+    {
+        EquirectangularOneEyeImage,
+        EquirectangularTwoEyesImage,
+        EquirectangularOneEyeVideo,
+        EquirectangularTwoEyesVideo
+    }
+}

@@ -1,0 +1,9 @@
+using System.Threading;
+
+namespace RalriBex.Vr.Scenes
+{
+    public interface ICancellableScene
+    {
+        CancellationToken CancellationToken { get; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace RalriBex.Vr.Services.Interfaces
+{
+    public interface IImageSamplingService
+    {
+    }
+}

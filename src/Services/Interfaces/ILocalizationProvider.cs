@@ -1,0 +1,7 @@
+namespace RalriBex.Vr.Services.Interfaces
+{
+    public interface ILocalizationProvider
+    {
+        string GetString(string key);
+    }
+}

@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace RalriBex.Vr.Services.Interfaces
+{
+    public interface IQrScannerService
+    {
+        Task<string> Scan();
+    }
+}

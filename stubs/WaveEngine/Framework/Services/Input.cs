@@ -1,0 +1,29 @@
+// Stand-in for Wave Engine 2.x (not served by any registry): the input service. There is no device:
+// the motion sensor and the touch panel are state that a caller (a test, a host) sets.
+using WaveEngine.Common.Input;
+
+namespace WaveEngine.Framework.Services
+{
+    public class Input
+    {
+        internal Input()
+        {
+        }
+
+        public MotionState MotionState { get; } = new MotionState();
+
+        public TouchPanelState TouchPanelState { get; set; } = new TouchPanelState { IsConnected = true };
+
+        public bool IsMotionStarted { get; private set; }
+
+        public void StartMotion()
+        {
+            this.IsMotionStarted = true;
+        }
+
+        public void StopMotion()
+        {
+            this.IsMotionStarted = false;
+        }
+    }
+}

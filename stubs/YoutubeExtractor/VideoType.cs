@@ -1,0 +1,12 @@
+// Replacement for the YoutubeExtractor library (not served by any registry): the kind of a stream.
+namespace YoutubeExtractor
+{
+    public enum VideoType
+    {
+        Mobile,
+        Flash,
+        Mp4,
+        WebM,
+        Unknown
+    }
+}
