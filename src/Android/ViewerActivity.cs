@@ -3,7 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Android.App;
 using Android.OS;
-using RalriBex.Vr.Services.Interfaces;
+using RalriBex.Vr.Services;
 
 namespace RalriBex.Vr.Android
 {

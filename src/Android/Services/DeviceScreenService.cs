@@ -1,5 +1,5 @@
 using Android.Content;
-using RalriBex.Vr.Services.Interfaces;
+using RalriBex.Vr.Services;
 
 namespace RalriBex.Vr.Android.Services
 {
