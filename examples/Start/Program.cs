@@ -21,9 +21,24 @@ namespace Start
             var main = (MainActivity)Device.Launch(app, args.Length > 0 ? args[0] : null);
             await main.Loaded;
 
+            if (args.Length > 0)
+            {
+                // The link's item is added without waiting (AddResource is async void). Here the
+                // viewer can't show it, so the app ends with the invalid-item dialog shown.
+                for (int i = 0; i < 100 && Device.Dialogs.Length == 0; i++)
+                {
+                    await Task.Delay(100);
+                }
+            }
+
             for (int i = 0; i < main.Items.ChildCount; i++)
             {
                 Console.WriteLine(((ResourceItemView)main.Items.GetChildAt(i)).Title.Text);
+            }
+
+            foreach (var dialog in Device.Dialogs)
+            {
+                Console.WriteLine($"{dialog.Title}: {dialog.Message}");
             }
         }
     }
