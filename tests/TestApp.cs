@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Android;
+using Android.Content;
 using Android.Runtime;
 using RalriBex.Vr.Android;
 using Xunit;
@@ -11,7 +12,7 @@ namespace RalriBex.Vr.Tests
 {
     /// <summary>
     /// Starts the app as Android does (App, then OnCreate), with its data under a fresh temporary
-    /// folder and no screen left open by an earlier test.
+    /// folder and no screen or dialog left open by an earlier test.
     /// </summary>
     public static class TestApp
     {
@@ -20,6 +21,11 @@ namespace RalriBex.Vr.Tests
             foreach (var activity in Device.Activities)
             {
                 activity.Finish();
+            }
+
+            foreach (var dialog in Device.Dialogs)
+            {
+                dialog.GetButton((int)DialogButtonType.Positive).PerformClick();
             }
 
             var data = Path.Combine(Path.GetTempPath(), "ralribex-tests", Guid.NewGuid().ToString("N"));

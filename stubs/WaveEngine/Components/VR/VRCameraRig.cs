@@ -1,6 +1,6 @@
 // Stand-in for Wave Engine 2.x (not served by any registry): the VR camera rig. It gives its entity
-// a centre, left and right eye camera (child entities, made when missing) and, while motion is
-// started, turns with the motion sensor's orientation. Nothing is drawn.
+// a centre, left and right eye camera (child entities, made when missing) and, while it is active
+// and a motion sensor is connected, turns with the sensor's orientation. Nothing is drawn.
 using System;
 using WaveEngine.Common.VR;
 using WaveEngine.Framework;
@@ -35,7 +35,7 @@ namespace WaveEngine.Components.VR
 
         protected override void Update(TimeSpan gameTime)
         {
-            if (WaveServices.Input.IsMotionStarted)
+            if (WaveServices.Input.MotionState.IsConnected)
             {
                 this.transform.LocalOrientation = WaveServices.Input.MotionState.Orientation;
             }
