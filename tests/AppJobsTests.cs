@@ -48,14 +48,14 @@ namespace RalriBex.Vr.Tests
             Assert.IsType<NavigationService>(Locator.Instance.Resolve<INavigationService>());
             Assert.NotNull(Locator.Instance.Resolve<AddResourceViewModel>());
 
-            var main = await AppDriver.Main(app);
+            var main = await AppDriver.MainScreen(app);
             Assert.Equal(new[] { "Harbour", "Forest" }, AppDriver.Titles(main));
         }
 
         [Fact]
         public async Task Job02_SeedsTheSamplesOnceAndKeepsItemsAcrossRestarts()
         {
-            var main = await AppDriver.Main(TestApp.Start());
+            var main = await AppDriver.MainScreen(TestApp.Start());
             Assert.Equal(new[] { "Swing (CC Jane Doe)", "Eiffel Tower (CC John Roe)", "Fighter Jet" }, AppDriver.Titles(main));
             foreach (var (view, file) in new[] { "swing.jpg", "paris.jpg", "fighter.jpg" }.Select((x, i) => (AppDriver.Item(main, i), x)))
             {
@@ -70,7 +70,7 @@ namespace RalriBex.Vr.Tests
             Assert.Equal("Newest", AppDriver.Item(main, 0).Title.Text);
             var ids = main.ViewModel.Resources.Select(x => x.Id).ToArray();
 
-            main = await AppDriver.Main(AppDriver.Restart());
+            main = await AppDriver.MainScreen(AppDriver.Restart());
             Assert.Equal(ids, main.ViewModel.Resources.Select(x => x.Id));
             Assert.Equal("Newest", AppDriver.Titles(main)[0]);
             var json = File.ReadAllText("Resources".ConvertToSafeFileName().GetDataFilePath());
@@ -80,7 +80,7 @@ namespace RalriBex.Vr.Tests
         [Fact]
         public async Task Job04_DeletesOnlyAfterTheUserConfirms()
         {
-            var main = await AppDriver.Main(TestApp.Start());
+            var main = await AppDriver.MainScreen(TestApp.Start());
             var titles = AppDriver.Titles(main);
 
             AppDriver.Item(main, 0).DeleteButton.PerformClick();
@@ -100,7 +100,7 @@ namespace RalriBex.Vr.Tests
         [Fact]
         public async Task Job05_ShareSheetGetsTheEscapedShareLink()
         {
-            var main = await AppDriver.Main(TestApp.Start());
+            var main = await AppDriver.MainScreen(TestApp.Start());
             await Locator.Instance.Resolve<IResourcesService>().AddAsync(new Resource { Title = "Rock & Roll = 1", Uri = "http://media.example/v.mp4?a=1&b=2 c", Type = ResourceType.EquirectangularTwoEyesVideo });
             await AppDriver.Until(() => main.Items.ChildCount == 4);
 
@@ -120,7 +120,7 @@ namespace RalriBex.Vr.Tests
         [Fact]
         public async Task Job06_AddValidatesStoresAndRollsBackWhenTheViewerFails()
         {
-            var main = await AppDriver.Main(TestApp.Start());
+            var main = await AppDriver.MainScreen(TestApp.Start());
             var changes = AppDriver.Track(main.ViewModel.Resources);
             main.AddButton.PerformClick();
             var add = (AddResourceActivity)Device.TopActivity;
@@ -181,7 +181,7 @@ namespace RalriBex.Vr.Tests
             var app = TestApp.Start();
             var changes = AppDriver.Track(await Locator.Instance.Resolve<IResourcesService>().FindAllAsync());
 
-            var main = await AppDriver.Main(app, "http://share.example/Share?title=Rock%20%26%20Roll&url=http%3A%2F%2Fmedia.example%2Fp.jpg%3Fa%3D1%26b%3D2&type=EquirectangularTwoEyesImage");
+            var main = await AppDriver.MainScreen(app, "http://share.example/Share?title=Rock%20%26%20Roll&url=http%3A%2F%2Fmedia.example%2Fp.jpg%3Fa%3D1%26b%3D2&type=EquirectangularTwoEyesImage");
             var dialog = await AppDriver.Dialog();
 
             Assert.Equal(new[] { "Add Rock & Roll", "Remove Rock & Roll" }, changes.Select(x => x.Item1));
@@ -196,7 +196,7 @@ namespace RalriBex.Vr.Tests
         [Fact]
         public async Task Job08_BrokenShareLinksAddNothing()
         {
-            var main = await AppDriver.Main(TestApp.Start());
+            var main = await AppDriver.MainScreen(TestApp.Start());
             main.ViewModel.AddResource(" ", "http://media.example/a.jpg", "EquirectangularOneEyeImage");
             main.ViewModel.AddResource("A", "media/a.jpg", "EquirectangularOneEyeImage");
             main.ViewModel.AddResource("A", "http://media.example/a.jpg", "Flat");
@@ -208,7 +208,7 @@ namespace RalriBex.Vr.Tests
         [Fact]
         public async Task Job09_TutorialShowsFivePagesEachTimeItOpens()
         {
-            var main = await AppDriver.Main(TestApp.Start());
+            var main = await AppDriver.MainScreen(TestApp.Start());
             for (int round = 0; round < 2; round++)
             {
                 main.TutorialButton.PerformClick();
@@ -277,7 +277,7 @@ namespace RalriBex.Vr.Tests
             return app;
         }
 
-        public static async Task<MainActivity> Main(App app, string data = null)
+        public static async Task<MainActivity> MainScreen(App app, string data = null)
         {
             var main = (MainActivity)Device.Launch(app, data);
             await main.Loaded;
