@@ -14,6 +14,7 @@ namespace RalriBex.Vr.Tests
         [Fact]
         public void LocatorWorksOnlyInItsOrder()
         {
+            TestApp.Start();
             var locator = (Locator)Activator.CreateInstance(typeof(Locator), true);
             // Autofac's RegisterType turns the missing builder into ArgumentNullException (the
             // Locator's comment says NullReferenceException); Build alone meets the null builder.
@@ -26,7 +27,6 @@ namespace RalriBex.Vr.Tests
             locator.Build();
             Assert.Same(locator.Resolve<IResourcesService>(), locator.Resolve<IResourcesService>());
 
-            TestApp.Start();
             Assert.Same(Locator.Instance.Resolve<ResourcesViewModel>(), Locator.Instance.Resolve<ResourcesViewModel>());
             Assert.NotSame(Locator.Instance.Resolve<HelpViewModel>(), Locator.Instance.Resolve<HelpViewModel>());
         }
