@@ -47,6 +47,25 @@ namespace RalriBex.Vr.Tests
         }
 
         [Fact]
+        public async Task BackFromTheViewerScreenEndsItsSceneAndStopsTheVideo()
+        {
+            using (var fixture = new SceneFixture())
+            {
+                var video = await AddItem(fixture.Serve(null), ResourceType.EquirectangularOneEyeVideo);
+                var main = (MainActivity)Device.Launch(fixture.App, null);
+                await main.Loaded;
+                Enumerable.Range(0, main.Items.ChildCount).Select(main.Items.GetChildAt).OfType<ResourceItemView>()
+                    .Single(x => x.Resource.Id == video.Id).PerformClick();
+                await Until(() => WaveServices.VideoPlayer.IsVideoPlaying, "the video plays");
+
+                await Locator.Instance.Resolve<INavigationService>().GoBack();
+                Assert.Same(main, Device.TopActivity);
+                Assert.False(WaveServices.VideoPlayer.IsVideoPlaying);
+                Assert.True(fixture.Viewer.CancellationToken.IsCancellationRequested);
+            }
+        }
+
+        [Fact]
         public async Task LoadingPanelGivesWayToTheErrorPanelWithItsPicture()
         {
             using (var fixture = new SceneFixture())

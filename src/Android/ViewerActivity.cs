@@ -9,12 +9,13 @@ namespace RalriBex.Vr.Android
 {
     /// <summary>
     /// The viewer screen hosts the Game and runs its frames, as the engine's Android host does,
-    /// until the screen goes.
+    /// until the screen goes; then the game is deactivated and its scene ended.
     /// </summary>
     [Activity]
     public class ViewerActivity : Activity
     {
         private CancellationTokenSource frames;
+        private readonly object frame = new object();
 
         public Game Game { get; private set; }
 
@@ -30,7 +31,15 @@ namespace RalriBex.Vr.Android
 
         protected override void OnDestroy()
         {
-            this.frames.Cancel();
+            // Waits for a running frame, unless the screen goes from within one (the scene's back
+            // button); no frame runs after this.
+            lock (this.frame)
+            {
+                this.frames.Cancel();
+                this.Game.OnDeactivated();
+                this.Game.ClearScenes();
+            }
+
             base.OnDestroy();
         }
 
@@ -38,11 +47,20 @@ namespace RalriBex.Vr.Android
         {
             var clock = System.Diagnostics.Stopwatch.StartNew();
             var last = TimeSpan.Zero;
-            while (!token.IsCancellationRequested)
+            while (true)
             {
                 var now = clock.Elapsed;
-                this.Game.UpdateFrame(now - last);
-                this.Game.DrawFrame(now - last);
+                lock (this.frame)
+                {
+                    if (token.IsCancellationRequested)
+                    {
+                        return;
+                    }
+
+                    this.Game.UpdateFrame(now - last);
+                    this.Game.DrawFrame(now - last);
+                }
+
                 last = now;
                 await Task.Delay(16);
             }

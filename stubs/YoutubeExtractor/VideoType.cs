@@ -4,7 +4,6 @@ namespace YoutubeExtractor
     public enum VideoType
     {
         Mobile,
-        Flash,
         Mp4,
         WebM,
         Unknown

@@ -55,19 +55,11 @@ namespace RalriBex.Vr.Components.Builders
 
         public abstract bool CanLoad(ResourceType type);
 
-        /// <summary>
-        /// Throws when the item has nothing to show, so that the viewer shows its error panel.
-        /// </summary>
         public async Task LoadResource(string resourceId, CancellationToken token)
         {
             try
             {
                 var resource = await Locator.Instance.Resolve<IResourcesService>().FindAsync(resourceId, token);
-                if (string.IsNullOrEmpty(resource?.ResolvedUri))
-                {
-                    throw new InvalidOperationException($"The resource with id {resourceId} has no address to show.");
-                }
-
                 await this.Build(resource.ResolvedUri, token);
             }
             catch (OutOfMemoryException)

@@ -8,13 +8,10 @@ namespace Android.App
 {
     public class Activity : Context
     {
-        private View contentView;
-
         public Intent Intent { get; set; }
 
         public void SetContentView(View view)
         {
-            this.contentView = view;
         }
 
         public virtual void Finish()

@@ -16,8 +16,6 @@ namespace Android.App
 
         public string Message { get; private set; }
 
-        public bool IsShowing { get; private set; }
-
         public Button GetButton(int whichButton)
         {
             Button button;
@@ -26,7 +24,6 @@ namespace Android.App
 
         public void Dismiss()
         {
-            this.IsShowing = false;
             Device.Shown(this, false);
         }
 
@@ -36,7 +33,7 @@ namespace Android.App
             button.Click += (s, e) =>
             {
                 this.Dismiss();
-                handler?.Invoke(this, new DialogClickEventArgs((int)which));
+                handler?.Invoke(this, new DialogClickEventArgs());
             };
             this.buttons[(int)which] = button;
         }
@@ -77,7 +74,6 @@ namespace Android.App
 
             public AlertDialog Show()
             {
-                this.dialog.IsShowing = true;
                 Device.Shown(this.dialog, true);
                 return this.dialog;
             }

@@ -19,10 +19,7 @@ namespace Android.App
     {
         public IntentFilterAttribute(string[] actions)
         {
-            this.Actions = actions;
         }
-
-        public string[] Actions { get; }
 
         public string[] Categories { get; set; }
 

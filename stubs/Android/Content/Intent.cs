@@ -94,11 +94,5 @@ namespace Android.Content
 
     public class DialogClickEventArgs : EventArgs
     {
-        public DialogClickEventArgs(int which)
-        {
-            this.Which = which;
-        }
-
-        public int Which { get; }
     }
 }

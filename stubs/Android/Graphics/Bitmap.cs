@@ -18,16 +18,6 @@ namespace Android.Graphics
             this.bitmap = bitmap;
         }
 
-        public int Width
-        {
-            get { return this.bitmap.Width; }
-        }
-
-        public int Height
-        {
-            get { return this.bitmap.Height; }
-        }
-
         public static Bitmap CreateBitmap(int width, int height, Config config)
         {
             return new Bitmap(new SKBitmap(width, height, config.ColorType, SKAlphaType.Premul));

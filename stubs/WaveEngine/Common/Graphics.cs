@@ -34,7 +34,6 @@ namespace WaveEngine.Common.Graphics
 
     public enum AddressMode
     {
-        LinearWrap,
         LinearClamp,
     }
 

@@ -19,8 +19,12 @@ namespace WaveEngine.Framework
         {
         }
 
+        /// <summary>
+        /// The host going away pauses the video player.
+        /// </summary>
         public virtual void OnDeactivated()
         {
+            WaveServices.VideoPlayer.Pause();
         }
     }
 }

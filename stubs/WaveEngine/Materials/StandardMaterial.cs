@@ -11,7 +11,6 @@ namespace WaveEngine.Materials
         public StandardMaterial(Color diffuseColor, Type layer)
             : this(layer)
         {
-            this.DiffuseColor = diffuseColor;
         }
 
         public StandardMaterial(Type layer, string path = null, string ambientPath = null, string normalPath = null, string specularPath = null, string emissivePath = null)
@@ -25,8 +24,6 @@ namespace WaveEngine.Materials
         {
             this.Diffuse = diffuse;
         }
-
-        public Color DiffuseColor { get; set; } = Color.White;
 
         public string DiffusePath { get; set; }
 

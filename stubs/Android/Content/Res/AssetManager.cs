@@ -7,10 +7,7 @@ namespace Android.Content.Res
 {
     public enum Access
     {
-        Unknown = 0,
-        Random = 1,
-        Streaming = 2,
-        Buffer = 3
+        Streaming = 2
     }
 
     public class AssetManager

@@ -22,7 +22,14 @@ namespace WaveEngine.Components.GameActions
 
         public event Action<IGameAction> Cancelled;
 
-        public event Action<IGameAction> Skipped;
+        /// <summary>
+        /// No action here is skipped.
+        /// </summary>
+        public event Action<IGameAction> Skipped
+        {
+            add { }
+            remove { }
+        }
 
         public TaskState State { get; private set; }
 
@@ -42,14 +49,6 @@ namespace WaveEngine.Components.GameActions
             if (this.End(TaskState.Cancelled))
             {
                 this.Cancelled?.Invoke(this);
-            }
-        }
-
-        public void Skip()
-        {
-            if (this.End(TaskState.Skipped))
-            {
-                this.Skipped?.Invoke(this);
             }
         }
 
@@ -93,7 +92,7 @@ namespace WaveEngine.Components.GameActions
 
         /// <summary>
         /// Follows a part: runs it (unless it has run already) and hears how it ends. A part that
-        /// completes or is skipped goes to OnPartDone; one that is cancelled cancels this action.
+        /// completes goes to OnPartDone; one that is cancelled cancels this action.
         /// </summary>
         protected void Await(IGameAction part)
         {
@@ -103,7 +102,6 @@ namespace WaveEngine.Components.GameActions
             }
 
             part.Completed += this.OnPartDone;
-            part.Skipped += this.OnPartDone;
             part.Cancelled += this.OnPartCancelled;
             switch (part.State)
             {
@@ -112,7 +110,6 @@ namespace WaveEngine.Components.GameActions
                     part.Run();
                     break;
                 case TaskState.Finished:
-                case TaskState.Skipped:
                     this.OnPartDone(part);
                     break;
                 case TaskState.Cancelled:
@@ -140,18 +137,18 @@ namespace WaveEngine.Components.GameActions
             }
 
             part.Completed -= this.OnPartDone;
-            part.Skipped -= this.OnPartDone;
             part.Cancelled -= this.OnPartCancelled;
         }
 
         /// <summary>
-        /// Ends the action once; a cancelled or skipped action cancels or skips the parts it follows.
+        /// Ends the action once; a cancelled action cancels the parts it follows (a finished one
+        /// follows none).
         /// </summary>
         private bool End(TaskState state)
         {
             lock (this.awaited)
             {
-                if (this.State == TaskState.Finished || this.State == TaskState.Cancelled || this.State == TaskState.Skipped)
+                if (this.State == TaskState.Finished || this.State == TaskState.Cancelled)
                 {
                     return false;
                 }
@@ -168,14 +165,7 @@ namespace WaveEngine.Components.GameActions
             foreach (var part in parts)
             {
                 this.Release(part);
-                if (state == TaskState.Cancelled)
-                {
-                    part.Cancel();
-                }
-                else
-                {
-                    part.Skip();
-                }
+                part.Cancel();
             }
 
             this.OnEnd(state);
@@ -223,10 +213,6 @@ namespace WaveEngine.Components.GameActions
         protected override void OnEnd(TaskState state)
         {
             this.Scene.RemoveRunningAction(this);
-            if (state == TaskState.Skipped)
-            {
-                this.animationUI.SetValue(this.property, this.animation.To);
-            }
         }
     }
 

@@ -1,35 +1,23 @@
 // Stand-in for Wave Engine 2.x (not served by any registry): models and renderers as plain
 // components. No model files are read and nothing is drawn.
 using System;
-using System.Runtime.Serialization;
 using WaveEngine.Framework;
 
 namespace WaveEngine.Components.Graphics3D
 {
-    [DataContract]
     public class Model : Component
     {
         public Model(string modelPath)
         {
-            this.ModelPath = modelPath;
         }
 
         private Model()
         {
         }
 
-        [DataMember]
-        public string ModelPath { get; private set; }
-
-        /// <summary>
-        /// The edge length of a cube made by CreateCube.
-        /// </summary>
-        [DataMember]
-        public float CubeSize { get; private set; }
-
         public static Model CreateCube(float size = 1f)
         {
-            return new Model { CubeSize = size };
+            return new Model();
         }
     }
 

@@ -68,7 +68,7 @@ namespace WaveEngine.Framework.Graphics
             set { this.Orientation = Quaternion.CreateFromYawPitchRoll(value.Y, value.X, value.Z); }
         }
 
-        public Matrix WorldTransform => Matrix.CreateWorld(this.Scale, this.Orientation, this.Position);
+        public Matrix WorldTransform => Matrix.CreateWorld(this.Scale, this.Orientation);
 
         internal Vector3 Scale
         {

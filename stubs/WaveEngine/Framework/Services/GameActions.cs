@@ -11,7 +11,6 @@ namespace WaveEngine.Framework.Services
         Running,
         Finished,
         Cancelled,
-        Skipped,
     }
 
     public interface IGameAction
@@ -27,11 +26,6 @@ namespace WaveEngine.Framework.Services
         void Run();
 
         void Cancel();
-
-        /// <summary>
-        /// Ends the action at once: an animation jumps to its end value.
-        /// </summary>
-        void Skip();
 
         /// <summary>
         /// An action that runs this one, then the given one.

@@ -14,16 +14,12 @@ namespace WaveEngine.Framework.Services
 
         public TouchPanelState TouchPanelState { get; set; } = new TouchPanelState { IsConnected = true };
 
-        public bool IsMotionStarted { get; private set; }
-
         public void StartMotion()
         {
-            this.IsMotionStarted = true;
         }
 
         public void StopMotion()
         {
-            this.IsMotionStarted = false;
         }
     }
 }
