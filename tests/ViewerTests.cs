@@ -35,8 +35,7 @@ namespace RalriBex.Vr.Tests
 
                 // The thumbnail is taken once the item is on screen.
                 var shown = Changed(item, nameof(Resource.ThumbnailPath));
-                Enumerable.Range(0, main.Items.ChildCount).Select(main.Items.GetChildAt).OfType<ResourceItemView>()
-                    .Single(x => x.Resource.Id == item.Id).PerformClick();
+                TapItem(main, item);
                 await shown;
 
                 Assert.IsType<ViewerActivity>(Device.TopActivity);
@@ -54,8 +53,7 @@ namespace RalriBex.Vr.Tests
                 var video = await AddItem(fixture.Serve(null), ResourceType.EquirectangularOneEyeVideo);
                 var main = (MainActivity)Device.Launch(fixture.App, null);
                 await main.Loaded;
-                Enumerable.Range(0, main.Items.ChildCount).Select(main.Items.GetChildAt).OfType<ResourceItemView>()
-                    .Single(x => x.Resource.Id == video.Id).PerformClick();
+                TapItem(main, video);
                 await Until(() => WaveServices.VideoPlayer.IsVideoPlaying, "the video plays");
 
                 await Locator.Instance.Resolve<INavigationService>().GoBack();
@@ -237,6 +235,12 @@ namespace RalriBex.Vr.Tests
                 Assert.NotNull(fixture.List);
                 Assert.True(viewer.CancellationToken.IsCancellationRequested);
             }
+        }
+
+        private static void TapItem(MainActivity main, Resource item)
+        {
+            Enumerable.Range(0, main.Items.ChildCount).Select(main.Items.GetChildAt).OfType<ResourceItemView>()
+                .Single(x => x.Resource.Id == item.Id).PerformClick();
         }
 
         /// <summary>
