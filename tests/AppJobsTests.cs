@@ -75,6 +75,9 @@ namespace RalriBex.Vr.Tests
             Assert.Equal("Newest", AppDriver.Titles(main)[0]);
             var json = File.ReadAllText("Resources".ConvertToSafeFileName().GetDataFilePath());
             Assert.Equal(ids, JsonConvert.DeserializeObject<List<Resource>>(json).Select(x => x.Id));
+
+            // A store's file stays in the data folder whatever its key.
+            Assert.Equal(PathExtensions.GetApplicationDataFolderPath(), Path.GetDirectoryName("Noël".ConvertToSafeFileName().GetDataFilePath()));
         }
 
         [Fact]

@@ -136,11 +136,12 @@ namespace RalriBex.Vr.Tests
             using (var fixture = new SceneFixture())
             {
                 var scene = Open(new EmptyScene());
-                var head = new Transform3D { LocalPosition = new Vector3(1, 2, 3) };
-                scene.EntityManager.Add(new Entity("camera").AddComponent(head).AddComponent(new VRCameraRig()));
                 var follower = new CameraFollowerBehavior { CameraEntityPath = "camera", Distance = 2 };
                 var panel = new Transform3D();
                 scene.EntityManager.Add(new Entity("panel").AddComponent(panel).AddComponent(follower));
+                fixture.Frames(1 / 60.0);
+                var head = new Transform3D { LocalPosition = new Vector3(1, 2, 3) };
+                scene.EntityManager.Add(new Entity("camera").AddComponent(head).AddComponent(new VRCameraRig()));
 
                 // Turned a third of a half-turn to the left and looking up.
                 head.LocalOrientation = Quaternion.CreateFromYawPitchRoll(MathF.PI / 3, 0.5f, 0);
@@ -186,7 +187,9 @@ namespace RalriBex.Vr.Tests
         [Fact]
         public async Task TexturesAreLoadedOncePerPathAndUnloadedWithTheLastUser()
         {
+            TestApp.Start();
             var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".jpg");
+            Assert.Null(await Texture2DHelper.LoadTextureAsync(path, CancellationToken.None));
             File.WriteAllBytes(path, Picture);
             try
             {

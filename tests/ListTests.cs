@@ -57,6 +57,8 @@ namespace RalriBex.Vr.Tests
                 Assert.Equal((1f, 0.5f), (Opacity(items[0]), Opacity(items[1])));
                 Assert.True(pointer.LocalScale.X > 1.05f);
                 Look(list, 0, MathF.PI / 2);
+                fixture.Frames(2 / 60.0);
+                Assert.True(pointer.LocalScale.X > 1.05f);
                 fixture.Frames(0.5);
                 Assert.Equal(-3f, items[0].FindComponent<Transform3D>().Position.Z, 3);
                 Assert.Equal(1f, pointer.LocalScale.X, 3);

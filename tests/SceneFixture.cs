@@ -275,7 +275,7 @@ namespace RalriBex.Vr.Tests
             entities.Add(Tagged("backButton", new Button2dComponent()));
             entities.Add(Tagged("snapshotButton", new Button2dComponent()));
             entities.Add(Tagged("cardboardToggle", new ToggleButton2dComponent()));
-            entities.Add(new Entity("videoToggle") { Tag = "2dVideoToggle" }.AddComponent(new ToggleButton2dComponent()).AddComponent(new DissapearBehavior()));
+            entities.Add(new Entity("videoToggle") { Tag = "2dVideoToggle" }.AddComponent(new ToggleButton2dComponent()));
 
             var buttons = new Entity("3dButtonsContainer").AddComponent(new Transform3D()).AddComponent(new DissapearBehavior());
             buttons.AddChild(Tagged("vrBackButton", new Button3dComponent { CameraEntityPath = "vrCamera" }, new Transform3D { LocalPosition = new Vector3(0, 0, -2) }));

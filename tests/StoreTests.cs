@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using System.Threading.Tasks;
 using RalriBex.Vr.Models;
@@ -48,7 +47,7 @@ namespace RalriBex.Vr.Tests
             await provider.RemoveAsync("b");
             await provider.RemoveAsync("unknown");
             Assert.Null(await provider.FindAsync("unknown"));
-            await Assert.ThrowsAsync<ArgumentOutOfRangeException>(() => provider.UpdateAsync(new Resource { Id = "unknown", Title = "X" }));
+            await provider.UpdateAsync(new Resource { Id = "unknown", Title = "X" });
 
             stored = (await provider.FindAllAsync()).ToList();
             Assert.Equal(4, stored.Count);
@@ -73,7 +72,7 @@ namespace RalriBex.Vr.Tests
             Assert.Equal("http://media.example/b.mp4", (await service.FindAsync(item.Id)).ResolvedUri);
 
             await service.RemoveAsync("unknown");
-            await Assert.ThrowsAsync<ArgumentOutOfRangeException>(() => service.UpdateAsync(new Resource { Id = "unknown", Title = "X" }));
+            await service.UpdateAsync(new Resource { Id = "unknown", Title = "X" });
             Assert.Equal(4, shown.Count);
 
             await service.RemoveAsync(item.Id);

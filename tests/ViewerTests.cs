@@ -11,6 +11,7 @@ using RalriBex.Vr.Layers;
 using RalriBex.Vr.Models;
 using RalriBex.Vr.Services.Interfaces;
 using SkiaSharp;
+using WaveEngine.Common.Graphics;
 using WaveEngine.Common.VR;
 using WaveEngine.Components.Graphics2D;
 using WaveEngine.Components.VR;
@@ -42,6 +43,22 @@ namespace RalriBex.Vr.Tests
                 Assert.Equal(Picture, ((Texture2D)Material(fixture.Viewer, "imageSphere").Diffuse).Data);
                 Assert.False(fixture.Viewer.EntityManager.Find("loader").IsVisible);
                 Assert.False(fixture.Viewer.EntityManager.Find("error").IsVisible);
+
+                // A viewer scene that can't be built is logged.
+                Scene.SceneContent = null;
+                var log = new StringWriter();
+                var console = Console.Error;
+                Console.SetError(log);
+                try
+                {
+                    await Locator.Instance.Resolve<INavigationService>().GoBack();
+                    TapItem(main, item);
+                    await Until(() => log.ToString().Contains("NullReferenceException"), "the failure is logged");
+                }
+                finally
+                {
+                    Console.SetError(console);
+                }
             }
         }
 
@@ -115,10 +132,15 @@ namespace RalriBex.Vr.Tests
 
                 Assert.Same(sound, WaveServices.SoundPlayer.LastPlayed);
 
+                // The capture gives its screen-sized render target back.
+                var targets = WaveServices.GraphicsDevice.RenderTargets;
+                var target = targets.GetTemporalRenderTarget(WaveServices.Platform.ScreenWidth, WaveServices.Platform.ScreenHeight, PixelFormat.R8G8B8A8);
+                targets.ReleaseTemporalRenderTarget(target);
                 File.Delete(stored.ThumbnailPath);
                 var retaken = Changed(oneEye, nameof(Resource.ThumbnailPath));
                 fixture.Press(viewer, "snapshotButton");
                 await retaken;
+                Assert.Same(target, targets.GetTemporalRenderTarget(WaveServices.Platform.ScreenWidth, WaveServices.Platform.ScreenHeight, PixelFormat.R8G8B8A8));
                 Assert.True(File.Exists(stored.ThumbnailPath));
                 Assert.NotSame(sound, WaveServices.SoundPlayer.LastPlayed);
                 Assert.Equal("Content/camera.wav", WaveServices.SoundPlayer.LastPlayed.Path);

@@ -35,11 +35,11 @@ namespace RalriBex.Vr.Extensions
 
         /// <summary>
         /// UTF-8 bytes encoded as Base64, so the name can be decoded back. The output uses the
-        /// Base64 alphabet, including '+', '/' and '='.
+        /// Base64 alphabet with '_' in place of '/', which would be a path separator.
         /// </summary>
         public static string ConvertToSafeFileName(this string fileName)
         {
-            return Convert.ToBase64String(Encoding.UTF8.GetBytes(fileName));
+            return Convert.ToBase64String(Encoding.UTF8.GetBytes(fileName)).Replace('/', '_');
         }
 
         /// <summary>

@@ -31,8 +31,14 @@ namespace RalriBex.Vr.Helpers
             }
 
             var texture = await textureTaskTuple.TextureTask.ConfigureAwait(false);
+            // A load that gave no texture is forgotten, so a later caller reads the file again.
+            if (texture == null)
+            {
+                loadingTextures.TryRemove(new KeyValuePair<string, Texture2DCount>(imagePath, textureTaskTuple));
+            }
+
             // A caller that cancelled still holds a reference, so it releases it before returning
-            // null. A null texture is returned as is, and its entry keeps its count.
+            // null.
             if (texture != null && cancellationToken.IsCancellationRequested)
             {
                 await UnloadAndReduceReference(imagePath, textureTaskTuple);

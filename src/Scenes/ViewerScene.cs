@@ -40,6 +40,7 @@ namespace RalriBex.Vr.Scenes
         private Resource currentResource;
         private bool snapshotInProgress;
         private SoundInfo cameraSound;
+        private SoundBank soundBank;
         private CancellationTokenSource cancellationSceneTokenSource;
 
         #region Public properties
@@ -104,12 +105,12 @@ namespace RalriBex.Vr.Scenes
 
         private void LoadSounds()
         {
-            SoundBank soundBank = new SoundBank(this.Assets);
+            this.soundBank = new SoundBank(this.Assets);
             this.cameraSound = new SoundInfo("Content/camera.wav");
 
-            soundBank.Add(this.cameraSound);
+            this.soundBank.Add(this.cameraSound);
 
-            WaveServices.SoundPlayer.RegisterSoundBank(soundBank);
+            WaveServices.SoundPlayer.RegisterSoundBank(this.soundBank);
         }
 
         private void BackRequested(object sender, EventArgs e)
@@ -214,6 +215,7 @@ namespace RalriBex.Vr.Scenes
             // resulting OperationCanceledException is swallowed in LoadResource and
             // SnapshotRequested.
             this.cancellationSceneTokenSource.Cancel();
+            WaveServices.SoundPlayer.UnregisterSoundBank(this.soundBank);
             base.Dispose(disposing);
         }
 

@@ -126,6 +126,7 @@ namespace RalriBex.Vr.Services
             var colors = WaveServices.GraphicsDevice.RenderTargets.GetData<Color>(renderTarget);
             width = (uint)renderTarget.Width;
             height = (uint)renderTarget.Height;
+            WaveServices.GraphicsDevice.RenderTargets.ReleaseTemporalRenderTarget(renderTarget);
 
             return colors;
         }

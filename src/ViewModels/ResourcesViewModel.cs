@@ -126,11 +126,10 @@ namespace RalriBex.Vr.ViewModels
             }
         }
 
-        private Task OpenResource(Resource resource)
+        private async Task OpenResource(Resource resource)
         {
             this.CurrentResource = resource;
-            this.navigationService.NavigateToViewer(resource, false);
-            return Task.FromResult(true);
+            await this.ExecuteWithLoading(() => this.navigationService.NavigateToViewer(resource, false));
         }
 
         private async Task DeleteResource(Resource resource)

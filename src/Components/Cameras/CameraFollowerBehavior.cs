@@ -55,7 +55,7 @@ namespace RalriBex.Vr.Components.Cameras
             // later. It also runs when Follow is false.
             this.CameraLookUp();
 
-            if (!this.Follow)
+            if (!this.Follow || this.CameraTransform == null)
             {
                 return;
             }
@@ -84,6 +84,10 @@ namespace RalriBex.Vr.Components.Cameras
             }
 
             Entity cameraEntity = this.Owner.Scene.EntityManager.Find(this.CameraEntityPath);
+            if (cameraEntity == null)
+            {
+                return;
+            }
 
             Camera3D camera3D;
             VRCameraRig cameraRig;

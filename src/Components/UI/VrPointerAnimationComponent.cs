@@ -41,6 +41,7 @@ namespace RalriBex.Vr.Components.UI
             {
                 // Scale is always relative to the scale captured at Initialize. For example, an
                 // original 0.5 with factor 1.2 gives 0.6, so it never compounds.
+                component.ScaleFactor = (float)e.NewValue;
                 component.transform3d.LocalScale = component.originalScale * (float)e.NewValue;
             }
         }
@@ -69,8 +70,8 @@ namespace RalriBex.Vr.Components.UI
 
         public void StartAnimation()
         {
-            // Stops the previous action first, so two grow animations never run at once.
-            this.CancelAnimation();
+            // Stops the previous action first, so two animations never run at once.
+            this.animationAction.SafeCancel();
 
             var animationScale = new SingleAnimation(this.ScaleFactor, this.ScaleTo, this.AnimationLength, EasingFunctions.CubicEaseOut);
             this.animationAction = GameActionFactory.CreateSingleAnimationGameAction(this.Owner.Scene, animationScale, this.animationUI, ScaleFactorProperty);

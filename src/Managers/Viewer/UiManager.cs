@@ -333,6 +333,7 @@ namespace RalriBex.Vr.Managers.Viewer
 
                 if (!wasVisibile)
                 {
+                    this.MakeVideoElementsVisible(true);
                     // Pause runs before the toggle reads IsPlaying, as in the 3D case.
                     this.videoManager.Pause();
                     this.videoToggle.FindComponent<ToggleButton2dComponent>()?.ToggleTo(this.videoManager.IsPlaying ? ToggleStatus.A : ToggleStatus.B);

@@ -102,8 +102,13 @@ namespace RalriBex.Vr.Services.Providers
                 var resources = await this.GetItemOrEmptyList()
                                       .ConfigureAwait(false);
                 // Only the first entry with a matching id is replaced, in place. An id not in the
-                // list gives -1, and RemoveAt(-1) throws ArgumentOutOfRangeException.
+                // list changes nothing, as in RemoveAsync.
                 var oldIndex = resources.FindIndex(x => x.Id == resource.Id);
+                if (oldIndex < 0)
+                {
+                    return false;
+                }
+
                 resources.RemoveAt(oldIndex);
                 resources.Insert(oldIndex, resource);
                 await this.SaveItem(resources);

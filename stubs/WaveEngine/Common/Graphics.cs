@@ -1,5 +1,6 @@
 // Stand-in for Wave Engine 2.x (not served by any registry): colours, sampler and pixel formats,
 // and the graphics device. Nothing is drawn, so a render target's data is blank pixels of its size.
+using System.Collections.Generic;
 using WaveEngine.Framework.Graphics;
 
 namespace WaveEngine.Common.Graphics
@@ -49,9 +50,27 @@ namespace WaveEngine.Common.Graphics
 
     public class RenderTargetManager
     {
+        private readonly List<RenderTarget> released = new List<RenderTarget>();
+
+        /// <summary>
+        /// A released target of that size is handed out again before a new one is made.
+        /// </summary>
         public RenderTarget GetTemporalRenderTarget(int width, int height, PixelFormat format)
         {
-            return new RenderTarget(width, height);
+            lock (this.released)
+            {
+                var renderTarget = this.released.Find(x => x.Width == width && x.Height == height);
+                this.released.Remove(renderTarget);
+                return renderTarget ?? new RenderTarget(width, height);
+            }
+        }
+
+        public void ReleaseTemporalRenderTarget(RenderTarget renderTarget)
+        {
+            lock (this.released)
+            {
+                this.released.Add(renderTarget);
+            }
         }
 
         public T[] GetData<T>(RenderTarget renderTarget)

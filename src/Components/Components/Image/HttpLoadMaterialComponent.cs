@@ -73,7 +73,7 @@ namespace RalriBex.Vr.Components.Components.Image
                 oldCancellationTokenSource.Cancel();
             }
 
-            var linkedCancellationTokenSource = CancellationTokenSource.CreateLinkedTokenSource(nextLoadTextureCancellationTokenSource.Token, token);
+            using var linkedCancellationTokenSource = CancellationTokenSource.CreateLinkedTokenSource(nextLoadTextureCancellationTokenSource.Token, token);
             // Clears the material before loading, so the old image never stays up while a new one
             // is fetched.
             await this.UnloadOldTexture(linkedCancellationTokenSource.Token).ConfigureAwait(false);
@@ -98,27 +98,33 @@ namespace RalriBex.Vr.Components.Components.Image
                 return;
             }
 
-            this.currentTexture = await Texture2DHelper.LoadTextureAsync(imagePath, cancellationToken).ConfigureAwait(false);
+            var texture = await Texture2DHelper.LoadTextureAsync(imagePath, cancellationToken).ConfigureAwait(false);
 
-            if (this.currentTexture != null)
+            if (texture != null)
             {
-                await this.LoadCurrentTexture(cancellationToken).ConfigureAwait(false);
+                await this.LoadCurrentTexture(texture, cancellationToken).ConfigureAwait(false);
             }
         }
 
-        private async Task LoadCurrentTexture(CancellationToken cancellationToken)
+        private async Task LoadCurrentTexture(Texture2D texture, CancellationToken cancellationToken)
         {
             // The material is built on the wave thread. Cancellation is checked again there
-            // because a newer call may cancel while this one waits to be dispatched.
+            // because a newer call may cancel while this one waits to be dispatched; a cancelled
+            // call lets go of its texture and leaves the current one to the newer call.
             await WaveServices.Dispatcher.RunOnWaveThread(() =>
             {
                 if (!cancellationToken.IsCancellationRequested)
                 {
+                    this.currentTexture = texture;
                     this.materialsMap.DefaultMaterial = new StandardMaterial(this.MaterialLayer, this.currentTexture)
                     {
                         LightingEnabled = false,
                         SamplerMode = WaveEngine.Common.Graphics.AddressMode.LinearClamp
                     };
+                }
+                else
+                {
+                    Texture2DHelper.UnloadTextureAsync(texture).FireAndForget();
                 }
             }).ConfigureAwait(false);
         }

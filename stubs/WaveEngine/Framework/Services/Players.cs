@@ -90,6 +90,14 @@ namespace WaveEngine.Framework.Services
             }
         }
 
+        public void UnregisterSoundBank(SoundBank soundBank)
+        {
+            lock (this.soundBanks)
+            {
+                this.soundBanks.Remove(soundBank);
+            }
+        }
+
         /// <summary>
         /// Plays only sounds of a registered bank.
         /// </summary>
